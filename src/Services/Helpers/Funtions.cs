@@ -2,6 +2,9 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Text;
+using TicketScanner.Services.Helpers;
+
+[assembly: Xamarin.Forms.Dependency(typeof(Funtions))]
 
 namespace TicketScanner.Services.Helpers
 {
