@@ -1,6 +1,6 @@
 using System;
 using GalaSoft.MvvmLight.Ioc;
-using GalaSoft.MvvmLight.Views;
+using TicketScanner.Services.Navigation;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

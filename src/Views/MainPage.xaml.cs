@@ -20,6 +20,24 @@ namespace TicketScanner.Views
         private Image Image_Warehouse;
         private StackLayout Button_SelvarioScanner;
 
+        public MainPage()
+        {
+            InitializeComponent();
+            BindingContext = App.Locator.Main;
+        }
+
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            App.Locator.Main.OnViewAppearing();
+        }
+
+        protected override void OnDisappearing()
+        {
+            base.OnDisappearing();
+            App.Locator.Main.OnViewDisappearing();
+        }
+
         private void InitializeComponent()
         {
             BackgroundColor = Color.FromRgb(242, 242, 242);
