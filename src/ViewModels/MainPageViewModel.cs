@@ -159,8 +159,8 @@ namespace TicketScanner.ViewModels
                             _ = await Xamarin.Essentials.Permissions.RequestAsync<Xamarin.Essentials.Permissions.StorageRead>();
                         }
                         FileResult fileData = null;
-                        // Only the "plik" choice opens the picker; any other choice leaves
-                        // fileData null and reaches the wrong-format alert below.
+                        // Only the "plik" choice opens the picker; "recznie" makes an empty list
+                        // below, and a cancelled picker reaches the wrong-format alert.
                         if (wprowadzanieDanych == "plik")
                         {
                             fileData = await FilePicker.PickAsync();
@@ -169,15 +169,14 @@ namespace TicketScanner.ViewModels
                             // as text.
                             if (fileData != null && !fileData.FileName.Contains(".xls") && !fileData.FileName.Contains(".xlsx"))
                             {
-                                var stream  = await fileData.OpenReadAsync();
-                                // The same stream is read twice, so the second check depends on
-                                // StreamToByteArray working after the first read.
-                                if (!_functions.SprawdzCzyPlikTekstowy(_functions.StreamToByteArray(stream)))
+                                // Read once: both checks look at the same bytes.
+                                var dane = _functions.StreamToByteArray(await fileData.OpenReadAsync());
+                                if (!_functions.SprawdzCzyPlikTekstowy(dane))
                                 {
                                     await Application.Current.MainPage.DisplayAlert(AppResources.MessageUwaga, AppResources.MessageNieobslugiwanyPlik, "OK");
                                     return;
                                 }
-                                if (!_functions.SprawdzPoprawnoscPliku(_functions.StreamToByteArray(stream)))
+                                if (!_functions.SprawdzPoprawnoscPliku(dane))
                                 {
                                     await Application.Current.MainPage.DisplayAlert(AppResources.MessageUwaga, AppResources.MessageNieobslugiwanyPlik, "OK");
                                     return;
@@ -197,6 +196,8 @@ namespace TicketScanner.ViewModels
                             else
                                 result = _database.DodajNowyPlik(nazwaPliku, _functions.StreamToByteArray(await fileData.OpenReadAsync()), fileData.FileName, fileData.FullPath);
                         }
+                        else if (wprowadzanieDanych == "recznie")
+                            result = _database.DodajNowyPlik(nazwaPliku, new List<string>());
                         else
                             await Application.Current.MainPage.DisplayAlert(AppResources.MessageUwaga, AppResources.MessageZlyFormatPliku, "OK");
 
@@ -607,7 +608,7 @@ namespace TicketScanner.ViewModels
 
                         // Cancelling the popup ends without generating any file.
                         var szczegolyWysylki = await _popupProvider.WyslijPlik();
-                         if (szczegolyWysylki == WyslijPlik.Anuluj)
+                         if (szczegolyWysylki == WyslijPlik.None)
                             return;
 
                         var xlsHandler = DependencyService.Get<IExcelService>();
@@ -630,6 +631,8 @@ namespace TicketScanner.ViewModels
                                 // Nazwa comes from the stored export data and is passed as null
                                 // when that data is missing.
                                 var szczegolyMaila = await _popupProvider.WyslijPlikMailem(daneDoEkspotu?.Nazwa);
+                                if (szczegolyMaila == null || szczegolyMaila.Anuluj)
+                                    return;
                                 // Opens the platform mail composer with the generated file
                                 // attached; the user still sends it.
                                 await Xamarin.Essentials.Email.ComposeAsync(new EmailMessage

@@ -308,7 +308,7 @@ namespace TicketScanner.ViewModels
 				await obj.ScaleTo(1, 30);
 
 				var excelService = DependencyService.Get<IExcelService>();
-				excelService.GenerujPlik(idAktualnegoPliku);
+				excelService.GenerujPlik(idAktualnegoPliku, true);
 			}
 			catch
 			{
@@ -344,7 +344,7 @@ namespace TicketScanner.ViewModels
 				if (string.IsNullOrEmpty(path))
 					return;
 
-				Plik daneTransferPliku = _database.PobierzDaneDoEksportu(idAktualnegoPliku);
+				Models.DTO.Eksport.Plik daneTransferPliku = _database.PobierzDaneDoEksportu(idAktualnegoPliku);
 
 				var result = await _popupProvider.WyslijPlikMailem(daneTransferPliku?.Nazwa);
 				// Mail is sent only when the popup was not cancelled and an address was given.
