@@ -26,7 +26,7 @@ namespace Plugin.Settings
 
     class PlikUstawien : ISettings
     {
-        static string Sciezka => Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "TicketScanner", "settings.json");
+        static string Sciezka => Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "TicketScanner", "settings.json");
 
         static Dictionary<string, string> Wczytaj() =>
             File.Exists(Sciezka) ? JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(Sciezka)) : new Dictionary<string, string>();

@@ -43,7 +43,7 @@ namespace TicketScanner.Services.Platform
 
             var settings = StorageGlobal.Settings;
             string[] rozszerzenia = { "xls", "xlsx", "csv", "json", "xml" };
-            string folder = Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments);
+            string folder = Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments, Environment.SpecialFolderOption.Create);
             Directory.CreateDirectory(folder);
             string sciezka = Path.Combine(folder, $"{plik.Nazwa}.{rozszerzenia[(int)settings.TypEksportu]}");
 

@@ -11,7 +11,7 @@ namespace TicketScanner.Services.Platform
         {
             get
             {
-                string folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "TicketScanner");
+                string folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "TicketScanner");
                 Directory.CreateDirectory(folder);
                 return Path.Combine(folder, "TicketScanner.db3");
             }
