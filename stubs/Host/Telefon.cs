@@ -36,6 +36,7 @@ namespace Host
         static readonly object odbiorca = new object();
         static Thread watekPetli;
         static Page aktualna;
+        static readonly Kontekst kontekst = new Kontekst();
 
         public static readonly Queue<AlertArguments> Alerty = new Queue<AlertArguments>();
         public static App App { get; private set; }
@@ -74,28 +75,13 @@ namespace Host
         }
 
         /// <summary>
-        /// Each tick moves every animation a whole second on, so they finish at once.
+        /// A screen with animations switched off: every animation ends at once.
         /// </summary>
         class Zegar : Ticker
         {
-            bool wlaczony;
-
-            protected override void EnableTimer()
-            {
-                wlaczony = true;
-                Zakolejkuj(Tik);
-            }
-
-            protected override void DisableTimer() => wlaczony = false;
-
-            void Tik()
-            {
-                if (!wlaczony)
-                    return;
-                SendSignals(1000);
-                if (wlaczony)
-                    Zakolejkuj(Tik);
-            }
+            public override bool SystemEnabled => false;
+            protected override void EnableTimer() { }
+            protected override void DisableTimer() { }
         }
 
         class Zasoby : ISystemResourcesProvider
@@ -117,9 +103,35 @@ namespace Host
         /// </summary>
         public static void Przetworz(int ciszaMs = 200)
         {
+            var poprzedni = SynchronizationContext.Current;
+            SynchronizationContext.SetSynchronizationContext(kontekst);
+            try
+            {
+                Petla(ciszaMs);
+            }
+            finally
+            {
+                SynchronizationContext.SetSynchronizationContext(poprzedni);
+            }
+        }
+
+        /// <summary>
+        /// Does what the finger or a key does on the main loop, then lets the program run.
+        /// </summary>
+        public static void Wykonaj(Action akcja)
+        {
+            Zakolejkuj(akcja);
+            Przetworz();
+        }
+
+        static void Petla(int ciszaMs)
+        {
             var koniecCiszy = DateTime.UtcNow.AddMilliseconds(ciszaMs);
+            var limit = DateTime.UtcNow.AddSeconds(30);
             while (true)
             {
+                if (DateTime.UtcNow > limit)
+                    throw new TimeoutException("Pętla główna nie ustaje");
                 Action akcja = null;
                 bool zKolejki = false;
                 lock (zamek)
@@ -173,8 +185,11 @@ namespace Host
         /// </summary>
         public static App Uruchom()
         {
+            // The program started before is closed: its page leaves the screen.
+            aktualna?.SendDisappearing();
+            aktualna = null;
             watekPetli = Thread.CurrentThread;
-            SynchronizationContext.SetSynchronizationContext(new Kontekst());
+            SynchronizationContext.SetSynchronizationContext(kontekst);
             lock (zamek)
             {
                 kolejka.Clear();
@@ -191,9 +206,9 @@ namespace Host
 
             App = new App();
             var nawigacja = (NavigationPage)App.MainPage;
+            nawigacja.IsPlatformEnabled = true;
             nawigacja.Pushed += (s, e) => Pokaz(e.Page);
             nawigacja.Popped += (s, e) => Pokaz(nawigacja.CurrentPage);
-            aktualna = null;
             Pokaz(nawigacja.CurrentPage);
             Przetworz();
             return App;
@@ -223,20 +238,15 @@ namespace Host
 
         #region Klawisze
 
-        public static void Wstecz()
+        public static void Wstecz() => Wykonaj(() =>
         {
             if (PopupNavigation.Instance.PopupStack.Count > 0)
                 PopupNavigation.Instance.PopupStack.Last().SendBackButtonPressed();
             else
                 App.MainPage.SendBackButtonPressed();
-            Przetworz();
-        }
+        });
 
-        public static void Glosnosc()
-        {
-            MessagingCenter.Send(odbiorca, "volumeKeyPressed");
-            Przetworz();
-        }
+        public static void Glosnosc() => Wykonaj(() => MessagingCenter.Send(odbiorca, "volumeKeyPressed"));
 
         /// <summary>
         /// Shows a code to the camera of the page on screen.
@@ -246,14 +256,13 @@ namespace Host
             var kamera = Elementy(Strona).OfType<ZXingScannerView>().FirstOrDefault();
             if (kamera == null)
                 Console.WriteLine("(na ekranie nie ma kamery)");
-            kamera?.RaiseScanResult(new Result(kod, null, null, BarcodeFormat.QR_CODE));
-            Przetworz();
+            Wykonaj(() => kamera?.RaiseScanResult(new Result(kod, null, null, BarcodeFormat.QR_CODE)));
         }
 
         public static void OdpowiedzNaAlert(bool tak)
         {
-            Alerty.Dequeue().SetResult(tak);
-            Przetworz();
+            var alert = Alerty.Dequeue();
+            Wykonaj(() => alert.SetResult(tak));
         }
 
         #endregion
@@ -293,7 +302,7 @@ namespace Host
                     linie.Add(new Pozycja { Element = b, Tekst = $"[przycisk] {b.Text}", Akcja = _ => b.SendClicked() });
                     break;
                 case Entry en:
-                    linie.Add(new Pozycja { Element = en, Tekst = $"[pole] {en.Text}", Akcja = t => { en.Text = t; en.SendCompleted(); } });
+                    linie.Add(new Pozycja { Element = en, Tekst = $"[pole] {en.Text}", Akcja = t => en.Text = t });
                     break;
                 case Switch s:
                     linie.Add(new Pozycja { Element = s, Tekst = "[przełącznik] " + (s.IsToggled ? "wł." : "wył."), Akcja = _ => s.IsToggled = !s.IsToggled });
@@ -348,11 +357,7 @@ namespace Host
             return "obraz";
         }
 
-        public static void Stuknij(Pozycja pozycja, string tekst = null)
-        {
-            pozycja.Akcja(tekst);
-            Przetworz();
-        }
+        public static void Stuknij(Pozycja pozycja, string tekst = null) => Wykonaj(() => pozycja.Akcja(tekst));
 
         #endregion
     }
