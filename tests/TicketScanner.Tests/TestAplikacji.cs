@@ -78,6 +78,16 @@ namespace TicketScanner.Tests
         protected void DodajListe(string nazwa, params string[] kody) =>
             DodajPlik(nazwa, "Z pliku", ZapiszPlik(nazwa + ".txt", string.Join("\r\n", kody)));
 
+        /// <summary>
+        /// The first switch after the label with this text.
+        /// </summary>
+        protected static void Przelacz(string etykieta)
+        {
+            var ekran = Ekran;
+            int i = ekran.FindIndex(p => p.Tekst == etykieta);
+            Telefon.Stuknij(ekran.Skip(i).First(p => p.Element is Switch));
+        }
+
         protected static void WrocDoMenu()
         {
             for (int i = 0; i < 5 && !(Strona is Views.MainPage); i++)
