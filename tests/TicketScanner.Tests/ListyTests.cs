@@ -54,15 +54,18 @@ namespace TicketScanner.Tests
         static void Telefon_Wstecz() => Host.Telefon.Wstecz();
 
         [Fact]
-        public void BinaryFile_IsRefusedAndNothingStored()
+        public void WrongFiles_BinaryOrNotOneCodeALine_AreRefusedAndNothingStored()
         {
-            string sciezka = Path.Combine(Folder, "obraz.bin");
-            File.WriteAllBytes(sciezka, new byte[] { 0x89, 0x50, 0x4E, 0x47, 0, 1, 2, 3 });
+            string binarny = Path.Combine(Folder, "obraz.bin");
+            File.WriteAllBytes(binarny, new byte[] { 0x89, 0x50, 0x4E, 0x47, 0, 1, 2, 3 });
+            string bezWierszy = ZapiszPlik("unix.txt", "1234567890\n1234567890\n1234567890");
 
-            DodajPlik("zly", "Z pliku", sciezka);
-
-            Assert.Equal(AppResources.MessageNieobslugiwanyPlik, Alert.Message);
-            Odpowiedz();
+            foreach (var sciezka in new[] { binarny, bezWierszy })
+            {
+                DodajPlik("zly", "Z pliku", sciezka);
+                Assert.Equal(AppResources.MessageNieobslugiwanyPlik, Alert.Message);
+                Odpowiedz();
+            }
             Stuknij("Pliki z kodami");
             Assert.DoesNotContain("zly", TekstEkranu);
             Assert.Null(StorageGlobal.AktualnyPlik);

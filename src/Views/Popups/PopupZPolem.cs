@@ -27,22 +27,18 @@ namespace TicketScanner.Views.Popups
                 Margin = new Thickness(0, 5, 0, 0),
                 Children = { Przycisk(AppResources.ButtonZatwierdz, () => Zatwierdz(false)), Przycisk(AppResources.ButtonAnuluj, Anuluj) }
             };
-            Content = new Frame
-            {
-                WidthRequest = 300,
-                VerticalOptions = LayoutOptions.Center,
-                HorizontalOptions = LayoutOptions.Center,
-                Content = new StackLayout
-                {
-                    Padding = 5,
-                    Children =
-                    {
-                        new Label { Text = tytul, LineBreakMode = LineBreakMode.WordWrap, HorizontalTextAlignment = TextAlignment.Center, TextColor = Color.Gray, FontSize = Device.GetNamedSize(NamedSize.Medium, typeof(Label)) },
-                        Entry_Pole,
-                        Przyciski
-                    }
-                }
-            };
+            Content = Ramka(new Label { Text = tytul, LineBreakMode = LineBreakMode.WordWrap, HorizontalTextAlignment = TextAlignment.Center, TextColor = Color.Gray, FontSize = Device.GetNamedSize(NamedSize.Medium, typeof(Label)) }, Entry_Pole, Przyciski);
+        }
+
+        /// <summary>
+        /// Ramka popupu na środku ekranu
+        /// </summary>
+        internal static Frame Ramka(params View[] zawartosc)
+        {
+            var stos = new StackLayout { Padding = 5 };
+            foreach (var widok in zawartosc)
+                stos.Children.Add(widok);
+            return new Frame { WidthRequest = 300, VerticalOptions = LayoutOptions.Center, HorizontalOptions = LayoutOptions.Center, Content = stos };
         }
 
         protected static Button Przycisk(string tekst, Action akcja)

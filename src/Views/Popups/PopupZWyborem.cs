@@ -35,21 +35,7 @@ namespace TicketScanner.Views.Popups
                 kafelki.Children.Add(kafelek);
             }
 
-            Content = new Frame
-            {
-                WidthRequest = 300,
-                VerticalOptions = LayoutOptions.Center,
-                HorizontalOptions = LayoutOptions.Center,
-                Content = new StackLayout
-                {
-                    Padding = 5,
-                    Children =
-                    {
-                        new Grid { Children = { zamknij, new Label { Text = tytul, HorizontalTextAlignment = TextAlignment.Center, TextColor = Color.Gray, FontSize = Device.GetNamedSize(NamedSize.Medium, typeof(Label)) } } },
-                        kafelki
-                    }
-                }
-            };
+            Content = PopupZPolem.Ramka(new Grid { Children = { zamknij, new Label { Text = tytul, HorizontalTextAlignment = TextAlignment.Center, TextColor = Color.Gray, FontSize = Device.GetNamedSize(NamedSize.Medium, typeof(Label)) } } }, kafelki);
         }
 
         void Wybierz(string wartosc)
