@@ -45,7 +45,7 @@ namespace TicketScanner.Tests
                         Assert.Equal(new[] { AppResources.LabelKodKreskowy, "111", "222" }, new ExcelService().LadujDaneZExcela(dane));
                         break;
                     case EksportTyp.CSV:
-                        Assert.StartsWith("111,False,", tekst);
+                        Assert.StartsWith("111,Nie,\n222,Nie,", tekst.Replace("\r", ""));
                         break;
                     case EksportTyp.Json:
                         Assert.Equal("222", (string)JObject.Parse(tekst)["Wpisy"][1]["KodKreskowy"]);

@@ -54,7 +54,7 @@ namespace TicketScanner.Services.Platform
                     case EksportTyp.CSV:
                         using (var pisarz = new StreamWriter(strumien))
                             foreach (var wpis in plik.Wpisy)
-                                pisarz.WriteLine(string.Join(settings.Separator, wpis.KodKreskowy, wpis.Zeskanowano, wpis.DataZeskanowania));
+                                pisarz.WriteLine(string.Join(settings.Separator, Wiersz(wpis)));
                         break;
                     case EksportTyp.Json:
                         using (var pisarz = new StreamWriter(strumien))
@@ -66,16 +66,12 @@ namespace TicketScanner.Services.Platform
                     default:
                         IWorkbook skoroszyt = settings.TypEksportu == EksportTyp.ExcelXlsx ? new XSSFWorkbook() : (IWorkbook)new HSSFWorkbook();
                         var arkusz = skoroszyt.CreateSheet(plik.Nazwa);
-                        var naglowek = arkusz.CreateRow(0);
-                        naglowek.CreateCell(0).SetCellValue(AppResources.LabelKodKreskowy);
-                        naglowek.CreateCell(1).SetCellValue(AppResources.LabelCzyZeskanowano);
-                        naglowek.CreateCell(2).SetCellValue(AppResources.LabelDataSkanowania);
-                        foreach (var (wpis, i) in plik.Wpisy.Select((w, i) => (w, i + 1)))
+                        var wiersze = plik.Wpisy.Select(Wiersz).Prepend(new[] { AppResources.LabelKodKreskowy, AppResources.LabelCzyZeskanowano, AppResources.LabelDataSkanowania });
+                        foreach (var (komorki, i) in wiersze.Select((w, i) => (w, i)))
                         {
                             var wiersz = arkusz.CreateRow(i);
-                            wiersz.CreateCell(0).SetCellValue(wpis.KodKreskowy);
-                            wiersz.CreateCell(1).SetCellValue(wpis.Zeskanowano ? AppResources.MessageTak : AppResources.MessageNie);
-                            wiersz.CreateCell(2).SetCellValue(wpis.DataZeskanowania?.ToString("dd-MM-yyyy HH:mm:ss") ?? string.Empty);
+                            for (int k = 0; k < komorki.Length; k++)
+                                wiersz.CreateCell(k).SetCellValue(komorki[k]);
                         }
                         skoroszyt.Write(strumien, true);
                         break;
@@ -86,5 +82,15 @@ namespace TicketScanner.Services.Platform
                 Xamarin.Forms.Application.Current.MainPage.DisplayAlert(AppResources.LabelZapiszDoPliku, sciezka, "OK");
             return sciezka;
         }
+
+        /// <summary>
+        /// Kod, czy zeskanowano, data skanowania
+        /// </summary>
+        static string[] Wiersz(Models.DTO.DaneZPliku wpis) => new[]
+        {
+            wpis.KodKreskowy,
+            wpis.Zeskanowano ? AppResources.MessageTak : AppResources.MessageNie,
+            wpis.DataZeskanowania?.ToString("dd-MM-yyyy HH:mm:ss") ?? string.Empty
+        };
     }
 }
