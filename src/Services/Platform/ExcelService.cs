@@ -7,6 +7,7 @@ using GalaSoft.MvvmLight.Ioc;
 using Newtonsoft.Json;
 using NPOI.HSSF.UserModel;
 using NPOI.SS.UserModel;
+using NPOI.SS.Util;
 using NPOI.XSSF.UserModel;
 using TicketScanner.Models.Enums;
 using TicketScanner.Services.Database;
@@ -44,7 +45,6 @@ namespace TicketScanner.Services.Platform
             var settings = StorageGlobal.Settings;
             string[] rozszerzenia = { "xls", "xlsx", "csv", "json", "xml" };
             string folder = Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments, Environment.SpecialFolderOption.Create);
-            Directory.CreateDirectory(folder);
             string sciezka = Path.Combine(folder, $"{plik.Nazwa}.{rozszerzenia[(int)settings.TypEksportu]}");
 
             using (var strumien = File.Create(sciezka))
@@ -65,7 +65,7 @@ namespace TicketScanner.Services.Platform
                         break;
                     default:
                         IWorkbook skoroszyt = settings.TypEksportu == EksportTyp.ExcelXlsx ? new XSSFWorkbook() : (IWorkbook)new HSSFWorkbook();
-                        var arkusz = skoroszyt.CreateSheet(plik.Nazwa);
+                        var arkusz = skoroszyt.CreateSheet(WorkbookUtil.CreateSafeSheetName(plik.Nazwa));
                         var wiersze = plik.Wpisy.Select(Wiersz).Prepend(new[] { AppResources.LabelKodKreskowy, AppResources.LabelCzyZeskanowano, AppResources.LabelDataSkanowania });
                         foreach (var (komorki, i) in wiersze.Select((w, i) => (w, i)))
                         {
