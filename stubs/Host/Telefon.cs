@@ -101,7 +101,7 @@ namespace Host
         /// <summary>
         /// Runs the main loop until nothing has been queued for a while. Timers run when due.
         /// </summary>
-        public static void Przetworz(int ciszaMs = 200)
+        public static void Przetworz(int ciszaMs = 300)
         {
             var poprzedni = SynchronizationContext.Current;
             SynchronizationContext.SetSynchronizationContext(kontekst);
@@ -208,7 +208,8 @@ namespace Host
             var nawigacja = (NavigationPage)App.MainPage;
             nawigacja.IsPlatformEnabled = true;
             nawigacja.Pushed += (s, e) => Pokaz(e.Page);
-            nawigacja.Popped += (s, e) => Pokaz(nawigacja.CurrentPage);
+            // As on the phone, the page below appears while the leaving one is still on the stack.
+            ((INavigationPageController)nawigacja).PopRequested += (s, e) => Pokaz(nawigacja.Navigation.NavigationStack.Reverse().Skip(1).First());
             Pokaz(nawigacja.CurrentPage);
             Przetworz();
             return App;

@@ -74,6 +74,22 @@ namespace TicketScanner.Tests
         }
 
         [Fact]
+        public void CheckingFromTheContentsPage_ReturnsToTheListWithTheScannedFlags()
+        {
+            DodajListe("lista", "111", "222");
+            WrocDoMenu();
+            Stuknij("Podgląd");
+            Stuknij("[dotknij] Skanuj");
+
+            Zeskanuj("222");
+            Telefon.Wstecz();
+
+            Assert.IsType<Views.ZawartoscPlikuPage>(Strona);
+            Assert.Contains("[dotknij] 111\n111\n[ ]", TekstEkranu);
+            Assert.Contains("222\n" + System.DateTime.Now.ToString("dd-MM-yyyy"), TekstEkranu);
+        }
+
+        [Fact]
         public void AddingByCamera_AppendsCodesUpToTheFreeCap()
         {
             DodajListe("lista", Enumerable.Range(1, 29).Select(i => $"K{i}").ToArray());
