@@ -6,6 +6,11 @@ namespace TicketScanner.Views
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class SkanowanieSkaneremPage : ContentPage
     {
+        /// <summary>
+        /// Model widoku jest wspólny, więc pole zamkniętej strony też dostaje kod przez binding
+        /// </summary>
+        bool naEkranie;
+
         public SkanowanieSkaneremPage()
         {
             InitializeComponent();
@@ -15,12 +20,14 @@ namespace TicketScanner.Views
         protected override void OnAppearing()
         {
             base.OnAppearing();
+            naEkranie = true;
             App.Locator.SkanowanieSkanerem.OnViewAppearing(Entry_Kod);
         }
 
         protected override void OnDisappearing()
         {
             base.OnDisappearing();
+            naEkranie = false;
             App.Locator.SkanowanieSkanerem.OnViewDisappearing();
         }
 
@@ -29,7 +36,8 @@ namespace TicketScanner.Views
         /// </summary>
         void Entry_Kod_TextChanged(object sender, TextChangedEventArgs e)
         {
-            App.Locator.SkanowanieSkanerem.TextChangedCommand.Execute(e);
+            if (naEkranie)
+                App.Locator.SkanowanieSkanerem.TextChangedCommand.Execute(e);
         }
     }
 }

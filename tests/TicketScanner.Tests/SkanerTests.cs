@@ -132,5 +132,33 @@ namespace TicketScanner.Tests
             Wpisz("333");
             Assert.Contains(AppResources.MessageNieprawidlowe, TekstEkranu);
         }
+
+        [Fact]
+        public void HardwareScanner_PagesClosedEarlier_TakeNoCode()
+        {
+            DodajListe("lista", "111", "222");
+            WrocDoMenu();
+            Stuknij("Ustawienia");
+            Przelacz(AppResources.LabelUzyjSkanera);
+            Przelacz(AppResources.LabelBlokujDuplikaty);
+            Telefon.Wstecz();
+            Stuknij("Skanuj plik");
+            Telefon.Wstecz();
+            Stuknij("Skanuj plik");
+
+            Wpisz("111");
+            Assert.Contains(AppResources.MessagePrawidlowy, TekstEkranu);
+
+            Telefon.Wstecz();
+            Stuknij("Podgląd");
+            Stuknij("Wprowadź kod kreskowy");
+            Stuknij("Skaner");
+            Assert.IsType<Views.SkanowanieSkaneremPage>(Strona);
+            Wpisz("NEWX");
+            Telefon.Wstecz();
+
+            Assert.IsType<Views.ZawartoscPlikuPage>(Strona);
+            Assert.Single(Ekran, p => p.Tekst.StartsWith("[dotknij] NEWX"));
+        }
     }
 }
