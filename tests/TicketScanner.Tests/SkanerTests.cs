@@ -111,14 +111,23 @@ namespace TicketScanner.Tests
             Assert.DoesNotContain("NOWY2", TekstEkranu);
         }
 
-        [Fact]
-        public void HardwareScanner_ChosenInSettings_ChecksTypedCodes()
+        /// <summary>
+        /// A list, then these switches flipped in Ustawienia; the menu is on screen.
+        /// </summary>
+        void WlaczSkanerSprzetowy(params string[] przelaczniki)
         {
             DodajListe("lista", "111", "222");
             WrocDoMenu();
             Stuknij("Ustawienia");
-            Przelacz(AppResources.LabelUzyjSkanera);
+            foreach (string etykieta in przelaczniki)
+                Przelacz(etykieta);
             Telefon.Wstecz();
+        }
+
+        [Fact]
+        public void HardwareScanner_ChosenInSettings_ChecksTypedCodes()
+        {
+            WlaczSkanerSprzetowy(AppResources.LabelUzyjSkanera);
             Stuknij("Skanuj plik");
             Assert.IsType<Views.SkanowanieSkaneremPage>(Strona);
 
@@ -136,12 +145,7 @@ namespace TicketScanner.Tests
         [Fact]
         public void HardwareScanner_PagesClosedEarlier_TakeNoCode()
         {
-            DodajListe("lista", "111", "222");
-            WrocDoMenu();
-            Stuknij("Ustawienia");
-            Przelacz(AppResources.LabelUzyjSkanera);
-            Przelacz(AppResources.LabelBlokujDuplikaty);
-            Telefon.Wstecz();
+            WlaczSkanerSprzetowy(AppResources.LabelUzyjSkanera, AppResources.LabelBlokujDuplikaty);
             Stuknij("Skanuj plik");
             Telefon.Wstecz();
             Stuknij("Skanuj plik");
