@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using Host;
 using Newtonsoft.Json.Linq;
 using TicketScanner.Models.Enums;
@@ -107,7 +108,10 @@ namespace TicketScanner.Tests
             Stuknij("Wyślij plik");
             Stuknij("Wyślij na maila");
             Wpisz("ola@firma.example");
-            Stuknij("Wyślij");
+            // A double tap: the second one comes before the popup closes and changes nothing.
+            var wyslij = Ekran.First(p => p.Akcja != null && p.Tekst.Contains("Wyślij"));
+            Telefon.Wykonaj(() => { wyslij.Akcja(null); wyslij.Akcja(null); });
+            Assert.Null(Alert);
             Assert.Contains("[e-mail] do: ola@firma.example", Wyjscie.ToString());
         }
     }

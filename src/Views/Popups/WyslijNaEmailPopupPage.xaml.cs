@@ -12,8 +12,8 @@ namespace TicketScanner.Views.Popups
     {
         /// <summary>
         /// Completed once per popup by whichever of the send, subject-enter or cancel handlers
-        /// fires first; a second SetResult on the same instance throws, so a new page is needed per
-        /// prompt.
+        /// fires first; a later tap before the popup closes changes nothing, and a new page is
+        /// needed per prompt.
         /// </summary>
         TaskCompletionSource<WyslijPlikNaMaila> tcs = new TaskCompletionSource<WyslijPlikNaMaila>();
 
@@ -56,7 +56,7 @@ namespace TicketScanner.Views.Popups
             // Saved before completing so the next popup opened pre-fills this address.
             Storage.StorageGlobal.OstatnioUzytyAdresEmail = Entry_Mail.Text;
 
-            tcs.SetResult(new WyslijPlikNaMaila { AdresEmail = Entry_Mail.Text, Temat = Entry_Temat.Text, Anuluj = false });
+            tcs.TrySetResult(new WyslijPlikNaMaila { AdresEmail = Entry_Mail.Text, Temat = Entry_Temat.Text, Anuluj = false });
         }
 
         async void Entry_Temat_Completed(object sender, System.EventArgs e)
@@ -69,7 +69,7 @@ namespace TicketScanner.Views.Popups
 
             Storage.StorageGlobal.OstatnioUzytyAdresEmail = Entry_Mail.Text;
 
-            tcs.SetResult(new WyslijPlikNaMaila { AdresEmail = Entry_Mail.Text, Temat = Entry_Temat.Text, Anuluj = false });
+            tcs.TrySetResult(new WyslijPlikNaMaila { AdresEmail = Entry_Mail.Text, Temat = Entry_Temat.Text, Anuluj = false });
         }
 
         async void Button_Clicked(object sender, System.EventArgs e)
@@ -82,14 +82,14 @@ namespace TicketScanner.Views.Popups
 
             Storage.StorageGlobal.OstatnioUzytyAdresEmail = Entry_Mail.Text;
 
-            tcs.SetResult(new WyslijPlikNaMaila { AdresEmail = Entry_Mail.Text, Temat = Entry_Temat.Text, Anuluj = false });
+            tcs.TrySetResult(new WyslijPlikNaMaila { AdresEmail = Entry_Mail.Text, Temat = Entry_Temat.Text, Anuluj = false });
         }
 
         void Button2_Clicked(object sender, System.EventArgs e)
         {
             // Cancel skips the empty check and does not update the remembered address; callers
             // must test Anuluj before using AdresEmail.
-            tcs.SetResult(new WyslijPlikNaMaila { AdresEmail = Entry_Mail.Text, Temat = Entry_Temat.Text, Anuluj = true });
+            tcs.TrySetResult(new WyslijPlikNaMaila { AdresEmail = Entry_Mail.Text, Temat = Entry_Temat.Text, Anuluj = true });
         }
     }
 }
