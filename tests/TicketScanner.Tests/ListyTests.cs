@@ -147,6 +147,7 @@ namespace TicketScanner.Tests
             Assert.False(f.SprawdzCzyPlikTekstowy(new byte[] { 1, 2, 3 }));
 
             Assert.False(f.SprawdzCzyPlikBinarny(Ascii("123")));
+            Assert.True(f.SprawdzCzyPlikBinarny(Encoding.UTF8.GetBytes("123ą")));
 
             Assert.True(f.SprawdzPoprawnoscPliku(Ascii("1234567890\r\n1234567890\r\n1")));
             Assert.True(f.SprawdzPoprawnoscPliku(Ascii("12345")));

@@ -28,10 +28,11 @@ namespace TicketScanner.Services.Helpers
         public bool SprawdzCzyPlikBinarny(byte[] dane)
         {
             // Sprawdzenie czy plik nie zawiera tekstu w innym kodowaniu  tzn. zawiera znaki powyżej 127 kodu. ASCII
+            // Latin1 zostawia każdy bajt jako jeden znak; ASCII zamieniłby znaki powyżej 127 na '?'.
             if (dane.Length == 0)
                 return false;
-            string dd = (Storage.StorageGlobal.Settings.KodowaniePliku == (int)NazwyKodowan.ASCII) ? Encoding.ASCII.GetString(dane)?.Trim() : Encoding.Unicode.GetString(dane)?.Trim();
-            int wyliczenie = Encoding.ASCII.GetBytes(dd).Take(100).Where(x => x > 127).Count();
+            string dd = (Storage.StorageGlobal.Settings.KodowaniePliku == (int)NazwyKodowan.ASCII) ? Encoding.Latin1.GetString(dane)?.Trim() : Encoding.Unicode.GetString(dane)?.Trim();
+            int wyliczenie = dd.Take(100).Where(x => x > 127).Count();
             return wyliczenie > 0 ? true : false;
         }
         public bool SprawdzPoprawnoscPliku(byte[] dane)
