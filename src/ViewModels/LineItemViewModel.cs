@@ -92,6 +92,7 @@ public partial class LineItemViewModel : ObservableObject
         OnPropertyChanged(nameof(StatusColor));
         OnPropertyChanged(nameof(CanCollect));
         OnPropertyChanged(nameof(CanReset));
+        OnPropertyChanged(nameof(CanReject));
     }
 
     [RelayCommand]
@@ -108,7 +109,8 @@ public partial class LineItemViewModel : ObservableObject
     {
         await _parent.RejectLineItemAsync(this, EditableNotes);
         OnPropertyChanged(nameof(StatusColor));
-        // After a reject, CanCollect and CanReset are not re-raised here.
+        OnPropertyChanged(nameof(CanCollect));
+        OnPropertyChanged(nameof(CanReset));
         OnPropertyChanged(nameof(CanReject));
     }
 

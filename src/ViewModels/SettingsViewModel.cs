@@ -116,7 +116,9 @@ private async Task SaveSettingsAsync()
         Microsoft.Maui.Storage.Preferences.Set("db_port", Port);
         Microsoft.Maui.Storage.Preferences.Set("db_name", DatabaseName);
         Microsoft.Maui.Storage.Preferences.Set("db_username", Username);
-        Microsoft.Maui.Storage.Preferences.Set("db_password", Password);
+        // The password goes to the platform's secure storage; a plain copy saved earlier is removed.
+        await Microsoft.Maui.Storage.SecureStorage.Default.SetAsync("db_password", Password);
+        Microsoft.Maui.Storage.Preferences.Remove("db_password");
         Microsoft.Maui.Storage.Preferences.Set("db_ssl_mode", SelectedSslMode);
         Microsoft.Maui.Storage.Preferences.Set("continuous_scanning", ContinuousScanning);
 
@@ -138,7 +140,7 @@ private async Task SaveSettingsAsync()
         Port = Microsoft.Maui.Storage.Preferences.Get("db_port", "5432");
         DatabaseName = Microsoft.Maui.Storage.Preferences.Get("db_name", "tickets01");
         Username = Microsoft.Maui.Storage.Preferences.Get("db_username", "postgres");
-        Password = Microsoft.Maui.Storage.Preferences.Get("db_password", "postgres");
+        Password = Microsoft.Maui.Storage.SecureStorage.Default.GetAsync("db_password").GetAwaiter().GetResult() ?? "postgres";
         SelectedSslMode = Microsoft.Maui.Storage.Preferences.Get("db_ssl_mode", "Prefer");
         ContinuousScanning = Microsoft.Maui.Storage.Preferences.Get("continuous_scanning", false);
     }
