@@ -48,8 +48,8 @@ namespace TicketScanner.Storage
 		}
 
 		/// <summary>
-		/// Null only when the key is empty; a stored Guid.Empty string parses to Guid.Empty, not
-		/// null, so setting null does not read back as null.
+		/// Null when the key is empty, which setting null stores; a Guid.Empty string stored earlier
+		/// still parses to Guid.Empty.
 		/// </summary>
 		public static Guid? AktualnyPlik
 		{
@@ -62,7 +62,7 @@ namespace TicketScanner.Storage
 
 				return null;
 			}
-			set => StorageManager.SetStringSettings(StorageManager.AKTUALNY_PLIK, value == null ? Guid.Empty.ToString() : value.ToString());
+			set => StorageManager.SetStringSettings(StorageManager.AKTUALNY_PLIK, value == null ? string.Empty : value.ToString());
 		}
 
 		public static string OstatnioUzytyAdresEmail

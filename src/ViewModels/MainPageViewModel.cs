@@ -165,9 +165,9 @@ namespace TicketScanner.ViewModels
                         {
                             fileData = await FilePicker.PickAsync();
                             // Spreadsheets are recognised only by ".xls" appearing anywhere in the
-                            // file name, which also matches ".xlsx"; everything else is validated
-                            // as text.
-                            if (fileData != null && !fileData.FileName.Contains(".xls") && !fileData.FileName.Contains(".xlsx"))
+                            // file name, in any letter case, which also matches ".xlsx"; everything
+                            // else is validated as text.
+                            if (fileData != null && !fileData.FileName.ToLower().Contains(".xls") && !fileData.FileName.ToLower().Contains(".xlsx"))
                             {
                                 // Read once: both checks look at the same bytes.
                                 var dane = _functions.StreamToByteArray(await fileData.OpenReadAsync());
@@ -186,7 +186,7 @@ namespace TicketScanner.ViewModels
                         (bool DodanoPlik, int Duplikaty, bool Limit, Guid? IdPliku) result = (false, 0, false, null);
                         if (fileData != null)
                         {
-                            if (fileData.FileName.Contains(".xls") || fileData.FileName.Contains(".xlsx"))
+                            if (fileData.FileName.ToLower().Contains(".xls") || fileData.FileName.ToLower().Contains(".xlsx"))
                             {
                                 var xlsHandler = DependencyService.Get<IExcelService>();
                                 var excelValues = xlsHandler.LadujDaneZExcela(_functions.StreamToByteArray(await fileData.OpenReadAsync()));

@@ -228,14 +228,14 @@ namespace TicketScanner.ViewModels
 									if (answer)
 										await _purchase.BuyFullVersion();
 									else
-										return;
+										break;
 								}
 
 								kod = await _popupProvider.ReczneWprowadzanieKodow();
-								// Returning here skips the reload below, so codes added in this
-								// loop show only after the next reload of the list.
+								// Leaving the loop still reloads the list below, so the codes added
+								// in it are shown.
 								if (kod == null)
-									return;
+									break;
 								_database.DodajWpisDoPliku(idAktualnegoPliku, kod.KodKreskowy);
 							}
 
