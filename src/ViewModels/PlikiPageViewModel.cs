@@ -175,11 +175,11 @@ namespace TicketScanner.ViewModels
             }
             catch (Exception ex)
             {
-                // The progress bar is hidden only on an exception; after a normal navigation or a
-                // null file it stays set.
-                ProgressBarIsVisible = false;
-
                 return;
+            }
+            finally
+            {
+                ProgressBarIsVisible = false;
             }
 
         });

@@ -49,6 +49,8 @@ namespace TicketScanner.ViewModels
 
         private bool wprowadzamRecznie;
 
+        private int wyswietlenie;
+
         #endregion Atrybuty
 
         #region Właściwości
@@ -509,10 +511,11 @@ namespace TicketScanner.ViewModels
             Analizuj = AutoSkanowanie;
 
             int counter = 0;
+            int numerWyswietlenia = ++wyswietlenie;
 
             // Runs every 500 ms and hides the marker line after it has been seen on two ticks in a
-            // row, so it stays about 0.5 to 1 s. It returns true, so it keeps running, and each
-            // appearing starts another one.
+            // row, so it stays about 0.5 to 1 s. It keeps running until the page disappears; the
+            // next appearing starts it again.
             Device.StartTimer(TimeSpan.FromMilliseconds(500), () =>
             {
                 if (LineX != 0 && LineY != 0)
@@ -531,13 +534,14 @@ namespace TicketScanner.ViewModels
                 else
                     counter = 0;
 
-                return true;
+                return numerWyswietlenia == wyswietlenie;
             });
         }
 
         public async void OnViewDisappearing()
         {
             MessagingCenter.Unsubscribe<object>(this, "volumeKeyPressed");
+            wyswietlenie++;
 
             Wiadomosc = string.Empty;
             IloscKodow = string.Empty;
@@ -637,9 +641,7 @@ namespace TicketScanner.ViewModels
                         }
                         else
                         {
-                            // The line width here is divided by the fixed 640, not by the camera
-                            // resolution used for X and Y.
-                            LineWidth = ResultPoint.distance(Result?.ResultPoints[1], Result?.ResultPoints[0]) / (640 / OverlayWidth);
+                            LineWidth = ResultPoint.distance(Result?.ResultPoints[1], Result?.ResultPoints[0]) / (cameraResolution.Width / OverlayWidth);
                             LineX = Result.ResultPoints[0].X / (cameraResolution.Width / OverlayWidth);
                             LineY = Result.ResultPoints[0].Y / (cameraResolution.Height / OverlayHeight);
                         }

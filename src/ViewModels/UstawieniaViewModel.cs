@@ -397,6 +397,8 @@ namespace TicketScanner.ViewModels
             settings.ObslugiwaneKody = listaKodow;
             StorageGlobal.Settings = null;
             StorageGlobal.Settings = settings;
+
+            ProgressBarIsVisible = false;
         }
 
         public RelayCommand CofnijCommand
