@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Linq;
 using Host;
 using Newtonsoft.Json.Linq;
 using TicketScanner.Models.Enums;
@@ -109,7 +108,7 @@ namespace TicketScanner.Tests
             Stuknij("Wyślij na maila");
             Wpisz("ola@firma.example");
             // A double tap: the second one comes before the popup closes and changes nothing.
-            var wyslij = Ekran.First(p => p.Akcja != null && p.Tekst.Contains("Wyślij"));
+            var wyslij = Znajdz("Wyślij");
             Telefon.Wykonaj(() => { wyslij.Akcja(null); wyslij.Akcja(null); });
             Assert.Null(Alert);
             Assert.Contains("[e-mail] do: ola@firma.example", Wyjscie.ToString());

@@ -37,8 +37,13 @@ namespace TicketScanner.Tests
         protected static string TekstEkranu => string.Join("\n", Ekran.Select(p => p.Tekst));
         protected static Page Strona => Telefon.Strona;
 
-        protected static void Stuknij(string tekst, int ktory = 0) =>
-            Telefon.Stuknij(Ekran.Where(p => p.Akcja != null && p.Tekst.Contains(tekst)).ElementAt(ktory));
+        /// <summary>
+        /// The numbered line (one with an action) that shows this text.
+        /// </summary>
+        protected static Pozycja Znajdz(string tekst, int ktory = 0) =>
+            Ekran.Where(p => p.Akcja != null && p.Tekst.Contains(tekst)).ElementAt(ktory);
+
+        protected static void Stuknij(string tekst, int ktory = 0) => Telefon.Stuknij(Znajdz(tekst, ktory));
 
         protected static void Wpisz(string tekst, int ktore = 0) =>
             Telefon.Stuknij(Ekran.Where(p => p.Element is Entry).ElementAt(ktore), tekst);
