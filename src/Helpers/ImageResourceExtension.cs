@@ -19,11 +19,9 @@ namespace TicketScanner.Helpers
             if (Source == null)
                 return null;
 
-            var src = Source;
-
             // Resources resolve only from this assembly; names must be full embedded-resource
             // paths.
-            return ImageSource.FromResource(src, typeof(ImageResourceExtension).GetTypeInfo().Assembly);
+            return ImageSource.FromResource(Source, typeof(ImageResourceExtension).GetTypeInfo().Assembly);
         }
     }
 }
