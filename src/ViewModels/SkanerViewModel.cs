@@ -618,9 +618,9 @@ namespace TicketScanner.ViewModels
                 try
                 {
                     _sounds.Scan();
-                    if(Device.RuntimePlatform == "iOS")
+                    if(Device.RuntimePlatform == Device.iOS)
                     await Task.Delay(200);
-                    if (Device.RuntimePlatform != "iOS")
+                    if (Device.RuntimePlatform != Device.iOS)
                         CrossVibrate.Current?.Vibration(TimeSpan.FromMilliseconds(200));
 
                     // The marker line is drawn only in add mode and needs at least two result
@@ -678,20 +678,20 @@ namespace TicketScanner.ViewModels
                     {
                         if (czyZeskanowano.juzZeskanowano)
                         {
-                            Ikonka = ImageSource.FromResource($"TicketScanner.Graphics.scanned_code.png");
+                            Ikonka = ImageSource.FromResource("TicketScanner.Graphics.scanned_code.png");
                             WizjerColor = (Color)Application.Current.Resources["ScannedColor"];
                             Wiadomosc = AppResources.MessageJuzZeskanowany;
                         }
                         else
                         {
-                            Ikonka = ImageSource.FromResource($"TicketScanner.Graphics.correct_code.png");
+                            Ikonka = ImageSource.FromResource("TicketScanner.Graphics.correct_code.png");
                             WizjerColor = (Color)Application.Current.Resources["CorrectColor"];
                             Wiadomosc = AppResources.MessagePrawidlowy;
                         }
                     }
                     else
                     {
-                        Ikonka = ImageSource.FromResource($"TicketScanner.Graphics.invalid_code.png");
+                        Ikonka = ImageSource.FromResource("TicketScanner.Graphics.invalid_code.png");
                         WizjerColor = (Color)Application.Current.Resources["InvalidColor"];
                         Wiadomosc = AppResources.MessageNieprawidlowe;
                     }
@@ -708,7 +708,7 @@ namespace TicketScanner.ViewModels
                 {
                     Ikonka = null;
                     return false;
-                }); ;
+                });
 
 
 
