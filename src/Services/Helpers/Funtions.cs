@@ -14,9 +14,9 @@ namespace TicketScanner.Services.Helpers
         {
             if (dane.Length == 0)
                 return false;
-            string dd = (Storage.StorageGlobal.Settings.KodowaniePliku == (int)NazwyKodowan.ASCII) ? Encoding.ASCII.GetString(dane)?.Trim() : Encoding.Unicode.GetString(dane)?.Trim();
+            string tekst = (Storage.StorageGlobal.Settings.KodowaniePliku == (int)NazwyKodowan.ASCII) ? Encoding.ASCII.GetString(dane)?.Trim() : Encoding.Unicode.GetString(dane)?.Trim();
 
-            foreach (var z in Encoding.ASCII.GetBytes(dd).Take(50).ToArray())
+            foreach (var z in Encoding.ASCII.GetBytes(tekst).Take(50).ToArray())
             {
                 if (!char.IsLetterOrDigit((char)z) && z != 13 && z != 10) 
                     return false;                
@@ -31,14 +31,14 @@ namespace TicketScanner.Services.Helpers
             // Latin1 zostawia każdy bajt jako jeden znak; ASCII zamieniłby znaki powyżej 127 na '?'.
             if (dane.Length == 0)
                 return false;
-            string dd = (Storage.StorageGlobal.Settings.KodowaniePliku == (int)NazwyKodowan.ASCII) ? Encoding.Latin1.GetString(dane)?.Trim() : Encoding.Unicode.GetString(dane)?.Trim();
-            int wyliczenie = dd.Take(100).Where(x => x > 127).Count();
+            string tekst = (Storage.StorageGlobal.Settings.KodowaniePliku == (int)NazwyKodowan.ASCII) ? Encoding.Latin1.GetString(dane)?.Trim() : Encoding.Unicode.GetString(dane)?.Trim();
+            int wyliczenie = tekst.Take(100).Where(x => x > 127).Count();
             return wyliczenie > 0 ? true : false;
         }
         public bool SprawdzPoprawnoscPliku(byte[] dane)
         {
-            string dd = (Storage.StorageGlobal.Settings.KodowaniePliku == (int)NazwyKodowan.ASCII) ? Encoding.ASCII.GetString(dane)?.Trim() : Encoding.Unicode.GetString(dane)?.Trim();
-            if (dd.IndexOf("\r\n") > 0 || dd.Count() <= 20)
+            string tekst = (Storage.StorageGlobal.Settings.KodowaniePliku == (int)NazwyKodowan.ASCII) ? Encoding.ASCII.GetString(dane)?.Trim() : Encoding.Unicode.GetString(dane)?.Trim();
+            if (tekst.IndexOf("\r\n") > 0 || tekst.Count() <= 20)
                 return true;
             return false;
         }
