@@ -26,18 +26,18 @@ namespace TicketScanner.Views
         void TapGestureRecognizer2_Tapped(object sender, System.EventArgs e)
         {
 #pragma warning disable CS0618 // Type or member is obsolete
-            var uriService = Xamarin.Forms.DependencyService.Get<Services.Platform.IShareFileService>();
-            var temp = Plugin.DeviceInfo.CrossDeviceInfo.IsSupported;
+            var fileShareService = Xamarin.Forms.DependencyService.Get<Services.Platform.IShareFileService>();
+            var deviceInfoSupported = Plugin.DeviceInfo.CrossDeviceInfo.IsSupported;
             var versioninfo = Xamarin.Forms.DependencyService.Get<Services.Platform.IApplicationService>();
             string infoDevice = string.Empty;
             // Without device info support, the support e-mail is sent with no diagnostics.
-            if (temp)
+            if (deviceInfoSupported)
             {
                 // A missing application service leaves the version blank instead of throwing,
                 // because concatenation treats null as an empty string.
                 infoDevice = "model: " + Plugin.DeviceInfo.CrossDeviceInfo.Current.Model + "\r\n" + "wersja systemu: " + Plugin.DeviceInfo.CrossDeviceInfo.Current.Version + "\r\n" + "wersja aplikacji: " + versioninfo?.Version;
             }
-            uriService.SendEmailPomoc(infoDevice);
+            fileShareService.SendEmailPomoc(infoDevice);
 #pragma warning restore CS0618 // Type or member is obsolete
 
         }
